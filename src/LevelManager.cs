@@ -46,7 +46,7 @@ public class LevelManager : MonoBehaviour
 
 
    public void BackButton(){
-        SceneManager.LoadScene(2);
+        SceneManager.LoadScene(1);
    }
 
     IEnumerator AsynchronousLoad (int scene)

@@ -36,4 +36,12 @@ public class JobTests
         Assert.Contains("interstitial at place 0", log.ToString());
         Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
     }
+
+    [Fact]
+    public void J9_BackLeavesTheLevelSelectionForTheMainMenu()
+    {
+        Run("click MenuManager.PlayButtonClick", "click LevelManager.BackButton");
+        Assert.Equal(1, Engine.Scene);
+        Assert.Equal("Start Main Menu", GameAnalytics.Events.Last());
+    }
 }
