@@ -94,6 +94,8 @@ namespace UnityEngine
         {
             get { var length = MathF.Sqrt(x * x + y * y + z * z); return new(x / length, y / length, z / length); }
         }
+
+        public override string ToString() => $"({x}, {y}, {z})";
     }
 
     public record struct Color(float r, float g, float b, float a)
