@@ -165,7 +165,7 @@ public class GameManager : MonoBehaviour
         CurrentArrow.transform.LookAt(CurrentTarget.transform);
         if(!isFinishedLevel){
             // Time.deltaTime follows timeScale, so the countdown also runs at a tenth of real
-            // speed while a 0.1 dialog is open.
+            // speed while the objective or pause dialog is open.
             timer -= Time.deltaTime;
             Timer();
         }
@@ -193,6 +193,7 @@ public class GameManager : MonoBehaviour
     /// on the fuel levels, 3 and 8.
     /// </summary>
     public void GameWin(){
+        isFinishedLevel = true;
             ConsoliAds.Instance.ShowInterstitial(4);
         
         

@@ -213,6 +213,9 @@ public class JobTests
         Assert.Equal(3, PlayerPrefs.GetInt("CurrentLevel"));
         Assert.True(Active("WinDialoug"));
         Assert.Equal(0.1f, Time.timeScale);
+        Run("wait 2300");
+        Assert.False(Active("GameOverDilog"));
+        Assert.Equal(150, PlayerPrefs.GetInt("Coins"));
     }
 
     [Fact]
