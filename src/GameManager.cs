@@ -162,7 +162,9 @@ public class GameManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        CurrentArrow.transform.LookAt(CurrentTarget.transform);
+        if(CurrentArrow != null){
+            CurrentArrow.transform.LookAt(CurrentTarget.transform);
+        }
         if(!isFinishedLevel){
             // Time.deltaTime follows timeScale, so the countdown also runs at a tenth of real
             // speed while the objective or pause dialog is open.
