@@ -195,6 +195,9 @@ public class GameManager : MonoBehaviour
     /// on the fuel levels, 3 and 8.
     /// </summary>
     public void GameWin(){
+        if(isFinishedLevel){
+            return;
+        }
         isFinishedLevel = true;
             ConsoliAds.Instance.ShowInterstitial(4);
         

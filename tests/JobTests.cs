@@ -201,6 +201,8 @@ public class JobTests
         Assert.False(Active("FinalizeButton"));
         Run("enter Target1", "click GameManager.GameWin");
         Assert.True(Active("WinDialoug"));
+        Run("click GameManager.GameWin");
+        Assert.Equal(150, PlayerPrefs.GetInt("Coins"));
     }
 
     [Fact]
