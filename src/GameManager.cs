@@ -37,7 +37,7 @@ public class GameManager : MonoBehaviour
     bool isFinishedLevel;
     string minsString;
     string secString;
-    int i;
+    int gameOverAdCount;
     /// <summary>
     /// SelectedLevel picks the level's timer, objective text, vehicle spawn, arrow and target. Any
     /// value outside 1–10 loads scene 1 instead.
@@ -242,8 +242,8 @@ public class GameManager : MonoBehaviour
     public void GameOver(){
         // This counter limits the game-over interstitial to once per scene load. The dialog, event
         // and coins still repeat on every call.
-        if(i == 0){
-            i++;
+        if(gameOverAdCount == 0){
+            gameOverAdCount++;
             ConsoliAds.Instance.ShowInterstitial(5);
         }
 
