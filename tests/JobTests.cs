@@ -36,7 +36,7 @@ public class JobTests
     static int Count(string output, string line) => output.Split(line).Length - 1;
 
     [Fact]
-    public void J1_OpeningTheMainMenuInitialisesAnalyticsAndShowsPlaceZero()
+    public void OpeningTheMainMenuInitialisesAnalyticsAndShowsPlaceZero()
     {
         Assert.Equal(1, Engine.Scene);
         Assert.Contains("GameAnalytics: initialized", log.ToString());
@@ -46,7 +46,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_BackLeavesTheLevelSelectionForTheMainMenu()
+    public void BackLeavesTheLevelSelectionForTheMainMenu()
     {
         Run("click MenuManager.PlayButtonClick", "click LevelManager.BackButton");
         Assert.Equal(1, Engine.Scene);
@@ -54,14 +54,14 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_PlayOpensTheLevelSelection()
+    public void PlayOpensTheLevelSelection()
     {
         Run("click MenuManager.PlayButtonClick");
         Assert.Equal(2, Engine.Scene);
     }
 
     [Fact]
-    public void J3_RateUsAndMoreFunOpenTheStorePages()
+    public void RateUsAndMoreFunOpenTheStorePages()
     {
         var output = Run("click MenuManager.RateUs", "click MenuManager.MoreFun");
         Assert.Contains("OpenURL: " + ConsoliAds.Instance.RateUsURL(), output);
@@ -69,7 +69,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_TheQuitDialogShowsAndHidesAndQuittingEndsTheGame()
+    public void TheQuitDialogShowsAndHidesAndQuittingEndsTheGame()
     {
         Run("click MenuManager.ShowQuitDialog");
         Assert.True(Active("QuitDialoug"));
@@ -80,7 +80,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_RemoveAdsStoresTheFlagFromTheMenuAndFromTheGame()
+    public void RemoveAdsStoresTheFlagFromTheMenuAndFromTheGame()
     {
         Run("click MenuManager.DisableAds");
         Assert.Equal(1, PlayerPrefs.GetInt("Ads"));
@@ -90,13 +90,13 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_MyAppOpenOpensTheLink()
+    public void MyAppOpenOpensTheLink()
     {
         Assert.Contains("OpenURL: https://example.com", Run("click MenuManager.MyAppOpen https://example.com"));
     }
 
     [Fact]
-    public void J7_AFreshInstallUnlocksLevelOneOnly()
+    public void AFreshInstallUnlocksLevelOneOnly()
     {
         var output = Run("click MenuManager.PlayButtonClick");
         Assert.False(Active("Lock1"));
@@ -116,7 +116,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_SelectingALevelShowsLoadingFillsTheBarAndLoadsTheGameplay()
+    public void SelectingALevelShowsLoadingFillsTheBarAndLoadsTheGameplay()
     {
         Run("click MenuManager.PlayButtonClick", "click LevelManager.LevelSelected 3");
         Assert.True(Active("Loading"));
@@ -130,7 +130,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_ALevelWithALoadSetsItsObjectiveTrolleyLoadSpawnAndTarget()
+    public void ALevelWithALoadSetsItsObjectiveTrolleyLoadSpawnAndTarget()
     {
         Play(2);
         Assert.Equal("TRANSPORT COWS FROM ONE FARM HOUSE TO ANOTHER", Text("ObjectiveStatment"));
@@ -149,7 +149,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_TheMissionObjectiveOpensSlowedAndLetsPlayRestoresFullSpeed()
+    public void TheMissionObjectiveOpensSlowedAndLetsPlayRestoresFullSpeed()
     {
         Play(1);
         Assert.True(Active("MissionObjective"));
@@ -160,7 +160,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J12_DrivingPointsTheArrowAtTheTargetAndCountsDown()
+    public void DrivingPointsTheArrowAtTheTargetAndCountsDown()
     {
         Play(2, "click GameManager.letsPlay", "wait 1");
         var arrow = Object("Arrow2").transform;
@@ -170,7 +170,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J13_TimeOutEndsTheLevelOnce()
+    public void TimeOutEndsTheLevelOnce()
     {
         var output = Play(8, "click GameManager.letsPlay", "wait 121");
         Assert.True(Active("GameOverDilog"));
@@ -192,7 +192,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J14_LevelOneShowsFinalizeAtTheTrolleyHidesItOnLeavingAndFinalizeWins()
+    public void LevelOneShowsFinalizeAtTheTrolleyHidesItOnLeavingAndFinalizeWins()
     {
         Play(1, "click GameManager.letsPlay", "enter Target1");
         Assert.True(Active("FinalizeButton"));
@@ -206,7 +206,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J15_ReachingTheTargetWinsAndPays()
+    public void ReachingTheTargetWinsAndPays()
     {
         var output = Play(2, "click GameManager.letsPlay", "enter Target2");
         Assert.Contains("interstitial at place 4", output);
@@ -245,7 +245,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J16_PauseSlowsTheGameBehindItsDialogAndResumeRestoresIt()
+    public void PauseSlowsTheGameBehindItsDialogAndResumeRestoresIt()
     {
         var output = Play(1, "click GameManager.letsPlay", "click GameManager.GamePause");
         Assert.Contains("interstitial at place 3", output);
@@ -257,7 +257,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J17_RestartNextLevelAndMainMenu()
+    public void RestartNextLevelAndMainMenu()
     {
         Play(1, "click GameManager.letsPlay", "click GameManager.GameRestart");
         Assert.True(Active("MissionObjective"));
